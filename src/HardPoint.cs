@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class HardPoint : MonoBehaviour
+{
+    public enum PurposeID
+    {
+        None, Muzzle,
+    }
+    public PurposeID Purpose = PurposeID.None;
+
+    /// <summary>
+    /// Returns the first matching HardPoint in parent or its children, or null if none matches.
+    /// </summary>
+    public static HardPoint Find(GameObject parent, PurposeID purpose)
+    {
+        foreach(HardPoint u in parent.GetComponentsInChildren<HardPoint>())
+        {
+            if (u.Purpose == purpose)
+                return u;
+        }
+        return null;
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
