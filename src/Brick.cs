@@ -194,7 +194,7 @@ public class Brick : MonoBehaviour
                     // smaller or larger than its visual stays that way after resizing.
                     Vector2 colliderMulti = colliderScaleVec2 * collider.size / (visualScaleVec2 * visual.size);
                     Vector2 colliderDesired = size / colliderScaleVec2 * colliderMulti;
-                    collider.size = colliderDesired * colliderMulti;
+                    collider.size = colliderDesired;
                     adjusted.Add(collider);
                 }
             }

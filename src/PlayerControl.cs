@@ -75,7 +75,7 @@ public class PlayerControl : MonoBehaviour
         get
         {
             if (_Muzzle == null)
-                _Muzzle = GetComponentInChildren<HardPoint>();
+                _Muzzle = HardPoint.Find(gameObject, HardPoint.PurposeID.Muzzle);
             return _Muzzle;
         }
     }

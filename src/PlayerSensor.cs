@@ -38,8 +38,9 @@ public class PlayerSensor : MonoBehaviour
     
     public Brick GetBrick()
     {
-        // Returns the first brick in the hand's list. Null entries from destroyed bricks are not
-        // removed here unless Sweep was called.
+        // Returns the first brick in the hand's list. Sweeping first drops colliders destroyed
+        // inside the hand, which raise no exit.
+        Hand.Sweep();
         foreach(Collider2D c in Hand.Touching)
         {
             Brick b = c.GetComponent<Brick>();
