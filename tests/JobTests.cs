@@ -127,10 +127,8 @@ public class JobTests
     [Fact]
     public void BallSpawnerKeepsItsBallsAndThreeInTenAreHeavy()
     {
-        Play.Load(2);
+        Transform group = Play.BallGroup();
         ballSpawner spawner = Play.Find<ballSpawner>();
-        Play.Find<BrickSpawner>().gameObject.SetActive(false);
-        Transform group = ((GameObject)Play.Field(spawner, "ballGroup")).transform;
         int heavy = 0;
         for (int i = 0; i < 200; i++)
         {

@@ -34,6 +34,14 @@ static class Play
         return Find<PlayerControl>();
     }
 
+    // The game scene with only its ball spawner running; returns the spawner's ball group.
+    public static Transform BallGroup()
+    {
+        Load(2);
+        Find<BrickSpawner>().gameObject.SetActive(false);
+        return ((GameObject)Field(Find<ballSpawner>(), "ballGroup")).transform;
+    }
+
     public static void Press(float h, float v, bool mouse = false, float x = 400, float y = 300)
     {
         Input.Axes["Horizontal"] = h;
