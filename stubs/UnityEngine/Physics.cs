@@ -97,15 +97,10 @@ namespace UnityEngine
         static readonly HashSet<(int, int)> Ignored = new HashSet<(int, int)>();
         internal static List<(BoxCollider2D, BoxCollider2D)> Contacts = new List<(BoxCollider2D, BoxCollider2D)>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            foreach ((int, int) pair in new[] { (layer1, layer2), (layer2, layer1) })
-            {
-                if (ignore)
-                    Ignored.Add(pair);
-                else
-                    Ignored.Remove(pair);
-            }
+            Ignored.Add((layer1, layer2));
+            Ignored.Add((layer2, layer1));
         }
 
         internal static void Step()
