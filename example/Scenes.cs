@@ -99,7 +99,7 @@ public static class Scenes
     static void Player(Transform root)
     {
         GameObject player = Make("Player", root, -5, -3.75f, PlayerLayer);
-        Body(player);
+        player.AddComponent<Rigidbody2D>();
         Box(player, 0.8f, 1.5f);
         PlayerSound sound = Sounds<PlayerSound>(player, "jump", "land", "charge");
         player.AddComponent<GameOver>();
@@ -126,7 +126,7 @@ public static class Scenes
         GameObject brick = Prefab("Brick", BrickLayer);
         brick.tag = "Brick";
         Box(brick, 1, 1);
-        Body(brick);
+        brick.AddComponent<Rigidbody2D>();
         BrickSound sound = Sounds<BrickSound>(brick, "brick on brick", "destruction", "crack", "throw", "pickup");
         brick.AddComponent<GameOver>();
         Brick script = brick.AddComponent<Brick>();
@@ -144,7 +144,7 @@ public static class Scenes
         GameObject ball = Prefab("Ball", 0);
         ball.AddComponent<SpriteRenderer>();
         Box(ball, 0.3f, 0.3f);
-        Rigidbody2D body = Body(ball);
+        Rigidbody2D body = ball.AddComponent<Rigidbody2D>();
         body.gravityScale = 0;
         body.sharedMaterial = new PhysicsMaterial2D { friction = 0, bounciness = 1 };
         BallSound sound = Sounds<BallSound>(ball, "bounce", "game over");
@@ -189,11 +189,6 @@ public static class Scenes
         BoxCollider2D box = owner.AddComponent<BoxCollider2D>();
         box.size = new Vector2(width, height);
         return box;
-    }
-
-    static Rigidbody2D Body(GameObject owner)
-    {
-        return owner.AddComponent<Rigidbody2D>();
     }
 
     // A source that plays only when asked, with a clip for each named slot.

@@ -119,13 +119,14 @@ namespace UnityEngine
             }
 
             BoxCollider2D[] boxes = Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.enabled).ToArray();
+            Rigidbody2D[] bodies = boxes.Select(b => b.GetComponentInParent<Rigidbody2D>()).ToArray();
             List<(BoxCollider2D, BoxCollider2D)> touching = new List<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < boxes.Length; i++)
             {
                 for (int j = i + 1; j < boxes.Length; j++)
                 {
                     BoxCollider2D a = boxes[i], b = boxes[j];
-                    Rigidbody2D bodyA = a.GetComponentInParent<Rigidbody2D>(), bodyB = b.GetComponentInParent<Rigidbody2D>();
+                    Rigidbody2D bodyA = bodies[i], bodyB = bodies[j];
                     // Two static colliders, or two parts of one body, never meet.
                     if (bodyA == bodyB || Ignored.Contains((a.gameObject.layer, b.gameObject.layer)))
                         continue;
