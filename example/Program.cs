@@ -22,16 +22,16 @@ public static class Program
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             mainMenu menu = UnityEngine.Object.FindObjectOfType<mainMenu>();
-            if (line.Trim() == "play" && menu != null)
+            string command = line.Trim();
+            if (command == "play" && menu != null)
             {
                 menu.LoadScene(2);
                 Frames(1);
             }
-            else if (line.Trim() == "quit" && menu != null)
+            else if (command == "quit" && menu != null)
                 menu.QuitGame();
             else if (words.Length == 6 && int.TryParse(words[0], out int frames) && Axis(words[1], out float h) && Axis(words[2], out float v)
-                && float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-                && float.TryParse(words[4], NumberStyles.Float, CultureInfo.InvariantCulture, out float y) && (words[5] == "0" || words[5] == "1"))
+                && Number(words[3], out float x) && Number(words[4], out float y) && (words[5] == "0" || words[5] == "1"))
             {
                 Input.Axes["Horizontal"] = h;
                 Input.Axes["Vertical"] = v;
@@ -46,7 +46,12 @@ public static class Program
 
     static bool Axis(string word, out float value)
     {
-        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value) && (value == -1 || value == 0 || value == 1);
+        return Number(word, out value) && (value == -1 || value == 0 || value == 1);
+    }
+
+    static bool Number(string word, out float value)
+    {
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 
     static void Frames(int count)

@@ -59,7 +59,10 @@ namespace UnityEngine
                 Scenes[scene]();
                 Loading = false;
                 foreach (GameObject o in Objects.ToArray())
-                    Wake(o);
+                {
+                    if (o.transform.parent == null)
+                        Wake(o);
+                }
             }
         }
 
