@@ -144,6 +144,7 @@ public class Brick : MonoBehaviour
         if ( currentHealth < 1)
         {
             GameObject explosion = Instantiate(desPrefab);
+            explosion.transform.position = transform.position;
             Destroy(this.gameObject);
         }
         else

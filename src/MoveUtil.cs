@@ -52,7 +52,7 @@ public class MoveUtil
         float vector = speed * step * scale;
         // Estimates the speed after this step. If it would go past max_speed, the force is scaled
         // down by max_speed / velo. Example: max_speed 10 and a predicted 20 halve the force.
-        float mag = (System.Math.Abs(vector)) * rigid.mass * step;
+        float mag = (System.Math.Abs(vector)) / rigid.mass * step;
         float velo = (System.Math.Abs(rigid.velocity.x)) + mag;
 
         //clamping

@@ -171,6 +171,7 @@ public class JobTests
         Assert.Equal(0.45f, s, 3);
         Assert.Equal(3, ball.GetComponent<Rigidbody2D>().velocity.magnitude, 3);
 
+        Vector3 at = brick.transform.position;
         ball.transform.position = new Vector3(0, -3, 0);
         ball.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -3);
         Play.Frames(40);
@@ -178,6 +179,7 @@ public class JobTests
         Assert.True(brick == null);
         DestroyBrick broken = Play.Find<DestroyBrick>();
         Assert.Equal("break", Play.Sound(broken));
+        Assert.Equal(at, broken.transform.position);
         Play.Frames(26);
         Assert.True(broken == null);
     }
