@@ -38,7 +38,7 @@ public class Brick : MonoBehaviour
     public bool ConvertScale = true;
     [SerializeField] private SpriteRenderer sr = null;
     [SerializeField] private BrickSound bs;
-    private PhysicsMaterial2D bouncyPhyiscsMaterial;
+    private PhysicsMaterial2D bouncyPhysicsMaterial;
 
     private int currentHealth = 1;
 
@@ -72,9 +72,9 @@ public class Brick : MonoBehaviour
         // and physics sizes match the visuals. Spawned bricks turn this off in OnSpawn.
         if (ConvertScale)
             AbsorbScale();
-        bouncyPhyiscsMaterial = new PhysicsMaterial2D();
-        bouncyPhyiscsMaterial.bounciness = bounciness;
-        bouncyPhyiscsMaterial.friction = friction;
+        bouncyPhysicsMaterial = new PhysicsMaterial2D();
+        bouncyPhysicsMaterial.bounciness = bounciness;
+        bouncyPhysicsMaterial.friction = friction;
     }
 
     void Update()
@@ -82,7 +82,7 @@ public class Brick : MonoBehaviour
         if (test)
         {
             Debug.Log("brick.cs updated physics material");
-            ChangeState();
+            ApplyPhysicsMaterial();
             test = false;
         }
     }
@@ -105,9 +105,9 @@ public class Brick : MonoBehaviour
 
     public void AbsorbScale()
     {
-        Vector3 scacle = transform.localScale;
+        Vector3 scale = transform.localScale;
         transform.localScale = Vector3.one;
-        SetSize(new Vector2(scacle.x, scacle.y));
+        SetSize(new Vector2(scale.x, scale.y));
     }
 
     public void OnSpawn()
@@ -150,7 +150,7 @@ public class Brick : MonoBehaviour
         else
         {
             bs.PlayCrackSound();
-            float h = 0, s, v;
+            float h, s, v;
             Color.RGBToHSV(sr.color,out h,out s, out v);
             // After surviving a hit the brick keeps its hue but takes the dull colour used for
             // 1-health bricks.
@@ -158,9 +158,9 @@ public class Brick : MonoBehaviour
         }
     }
 
-    public void ChangeState()
+    public void ApplyPhysicsMaterial()
     {
-            Rigid.sharedMaterial = bouncyPhyiscsMaterial;
+            Rigid.sharedMaterial = bouncyPhysicsMaterial;
     }
 
     public void Grab(PlayerControl holder)

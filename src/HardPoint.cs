@@ -13,10 +13,10 @@ public class HardPoint : MonoBehaviour
     /// </summary>
     public static HardPoint Find(GameObject parent, PurposeID purpose)
     {
-        foreach(HardPoint u in parent.GetComponentsInChildren<HardPoint>())
+        foreach(HardPoint point in parent.GetComponentsInChildren<HardPoint>())
         {
-            if (u.Purpose == purpose)
-                return u;
+            if (point.Purpose == purpose)
+                return point;
         }
         return null;
     }
