@@ -24,8 +24,8 @@ public class Ball : MonoBehaviour
         // this so gravity can change its speed.
         if (started && !gravity)
         {
-            Vector2 normal = GetComponent<Rigidbody2D>().velocity.normalized;
-            GetComponent<Rigidbody2D>().velocity = normal * ballSpeed;
+            Vector2 direction = GetComponent<Rigidbody2D>().velocity.normalized;
+            GetComponent<Rigidbody2D>().velocity = direction * ballSpeed;
         }
 
         if (transform.position.y < -5)
@@ -53,8 +53,8 @@ public class Ball : MonoBehaviour
         {
             score.AddScore();
 
-            Brick which = collision.gameObject.GetComponent<Brick>();
-            which.TakeDamage(1);
+            Brick brick = collision.gameObject.GetComponent<Brick>();
+            brick.TakeDamage(1);
             // A normal ball has 1000 hits. A heavy ball is set to 2, so it is destroyed on its
             // second brick hit.
             currentHealth--; if (currentHealth > 0)

@@ -26,13 +26,12 @@ public class ballSpawner : MonoBehaviour
         get
         {
             // Rotate the spawn dir a random amount within angle
-            float angle = UnityEngine.Random.Range(-SpawnAngleRange, SpawnAngleRange);
+            float angle = Random.Range(-SpawnAngleRange, SpawnAngleRange);
             Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
             // We multiple direction by speed to get a velocity.
             Vector3 direction = rotation * SpawnDir.normalized;
-            float speed = spawnSpeed;
-            Vector3 velocity = direction * speed;
+            Vector3 velocity = direction * spawnSpeed;
 
             return velocity;
         }
@@ -67,19 +66,19 @@ public class ballSpawner : MonoBehaviour
 
         Ball ball = newBall.GetComponent<Ball>();
 
-        bool isSplittable;
+        bool isHeavy;
         
-        //Sets the ball as splittable if a 7 or above is rolled. Elsewise it is a solid ball.
+        //Sets the ball as heavy if a 7 or above is rolled. Elsewise it is a normal ball.
         int roll = Random.Range(0, 10);
         if (roll < 7)
-            isSplittable = false;
+            isHeavy = false;
         else
-            isSplittable = true;
+            isHeavy = true;
 
         // Prefabs without a Ball component spawn but are never kicked.
         if (ball != null)
         {
-            ball.Kick(SpawnVec, spawnSpeed, broadcaster, isSplittable, score);
+            ball.Kick(SpawnVec, spawnSpeed, broadcaster, isHeavy, score);
         }
     }
     void ResetTimer()
