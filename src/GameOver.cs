@@ -14,19 +14,17 @@ public class GameOver : MonoBehaviour
             Rigidbody2D r2D = GetComponent<Rigidbody2D>();
             if (r2D == null)
             {
-                if(gameObject.activeSelf ==true)
-                gameObject.SetActive(false);
-                else  gameObject.SetActive(true);
+                gameObject.SetActive(!gameObject.activeSelf);
             }
             else
             {
                 r2D.constraints = RigidbodyConstraints2D.FreezeAll;
             }
-            PlayerControl p2D = GetComponent<PlayerControl>();
+            PlayerControl player = GetComponent<PlayerControl>();
             // Only the player carries PlayerControl. Disabling it stops input from being read
             // after the game ends.
-            if (p2D == null) return;
-            p2D.enabled = false;
+            if (player == null) return;
+            player.enabled = false;
         
     }
 }

@@ -45,24 +45,21 @@ public class MoveUtil
 {
     public static void ClampedHorizontalMovement(Rigidbody2D rigid, float speed, float max_speed, float throttle, float step)
     {
-        //impulse
-        float scale = throttle;
-
         //force
-        float vector = speed * step * scale;
+        float force = speed * step * throttle;
         // Estimates the speed after this step. If it would go past max_speed, the force is scaled
         // down by max_speed / velo. Example: max_speed 10 and a predicted 20 halve the force.
-        float mag = (System.Math.Abs(vector)) / rigid.mass * step;
+        float mag = (System.Math.Abs(force)) / rigid.mass * step;
         float velo = (System.Math.Abs(rigid.velocity.x)) + mag;
 
         //clamping
         if (velo > max_speed)
         {
-            vector *= max_speed / velo;
+            force *= max_speed / velo;
         }
 
         //add horizontal force
-        rigid.AddForce(new Vector2(vector, 0));
+        rigid.AddForce(new Vector2(force, 0));
     }
 
     public static void BasicJump(Rigidbody2D rigid, float speed)
